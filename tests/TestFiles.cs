@@ -3,6 +3,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -30,6 +32,12 @@ namespace Pritadex.Tests
         public static string Band(string name, string text, string font = "DejaVu Sans, 10pt", string dataSource = "")
         {
             return "<DataBand Name=\"Band" + name + "\" Height=\"30\"" + (dataSource.Length > 0 ? " DataSource=\"" + dataSource + "\"" : "") + "><TextObject Name=\"" + name + "\" Width=\"500\" Height=\"20\" Text=\"" + text + "\" Font=\"" + font + "\"/></DataBand>";
+        }
+
+        // The printed lines, read back from a JSON export.
+        public static string[] Lines(string file)
+        {
+            return JObject.Parse(File.ReadAllText(file))["Pages"].SelectMany(page => page.Values<string>()).ToArray();
         }
 
         public static int Run(params string[] args)

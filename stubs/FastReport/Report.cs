@@ -47,7 +47,10 @@ namespace FastReport
             get { return Element.Parent == null ? null : Wrap<Base>(Element.Parent); }
             set
             {
-                Element.Remove();
+                if (Element.Parent != null)
+                {
+                    Element.Remove();
+                }
                 value.Element.Add(Element);
             }
         }
