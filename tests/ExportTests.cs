@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -130,7 +131,7 @@ namespace Pritadex.Tests
         }
 
         [Fact]
-        public void DpiSetsTheImageResolution()
+        public void DpiSetsTheImageResolutionAndTiffHoldsEachPage()
         {
             string folder = NewFolder();
             string report = Report(folder, "r.frx", "", Band("Text1", "Hello"));
@@ -146,6 +147,16 @@ namespace Pritadex.Tests
             using (Image image = Image.FromFile(output))
             {
                 Assert.Equal(1678, image.Width);
+            }
+
+            // Each page of the report is a frame of the TIFF.
+            File.WriteAllText(report, File.ReadAllText(report).Replace("</Report>", "<ReportPage Name=\"Page2\">" + Band("Text2", "Second") + "</ReportPage></Report>"));
+            output = Path.Combine(folder, "out.tif");
+            Assert.Equal(0, Run("-r", report, "-t", "tif", "-d", "50", "-e", output));
+            using (Image image = Image.FromFile(output))
+            {
+                Assert.Equal(2, image.GetFrameCount(FrameDimension.Page));
+                Assert.Equal(413, image.Width);
             }
         }
 

@@ -11,7 +11,9 @@ using System.Linq;
 using System.Net;
 using System.Security;
 using System.Text;
+using System.Runtime.InteropServices;
 using System.Xml.Linq;
+using BitMiracle.LibTiff.Classic;
 using Newtonsoft.Json.Linq;
 
 namespace FastReport.Export
@@ -62,21 +64,44 @@ namespace FastReport.Export.Image
         {
             string extension = Path.GetExtension(fileName).ToLowerInvariant();
             ImageFormat format = extension == ".jpg" || extension == ".jpeg" ? ImageFormat.Jpeg : extension == ".tif" || extension == ".tiff" ? ImageFormat.Tiff : ImageFormat.Png;
-            if (MultiFrameTiff && format == ImageFormat.Tiff && pages.Count > 1)
+            if (MultiFrameTiff && format == ImageFormat.Tiff)
             {
-                ImageCodecInfo codec = ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Tiff.Guid);
-                List<Bitmap> frames = pages.Select(page => Draw(new List<PreparedPage>() { page })).ToList();
-                EncoderParameters parameters = new EncoderParameters(1);
-                parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.MultiFrame);
-                frames[0].Save(fileName, codec, parameters);
-                parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
-                foreach (Bitmap frame in frames.Skip(1))
+                // libgdiplus can't add frames to an image, so LibTiff.Net writes them.
+                using (Tiff tiff = Tiff.Open(fileName, "w"))
                 {
-                    frames[0].SaveAdd(frame, parameters);
+                    for (int i = 0; i < pages.Count; i++)
+                    {
+                        using (Bitmap frame = Draw(new List<PreparedPage>() { pages[i] }))
+                        {
+                            tiff.SetField(TiffTag.IMAGEWIDTH, frame.Width);
+                            tiff.SetField(TiffTag.IMAGELENGTH, frame.Height);
+                            tiff.SetField(TiffTag.SAMPLESPERPIXEL, 3);
+                            tiff.SetField(TiffTag.BITSPERSAMPLE, 8);
+                            tiff.SetField(TiffTag.PHOTOMETRIC, Photometric.RGB);
+                            tiff.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
+                            tiff.SetField(TiffTag.COMPRESSION, Compression.LZW);
+                            tiff.SetField(TiffTag.ROWSPERSTRIP, frame.Height);
+                            tiff.SetField(TiffTag.XRESOLUTION, (double)Resolution);
+                            tiff.SetField(TiffTag.YRESOLUTION, (double)Resolution);
+                            tiff.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
+                            tiff.SetField(TiffTag.SUBFILETYPE, FileType.PAGE);
+                            tiff.SetField(TiffTag.PAGENUMBER, i, pages.Count);
+                            BitmapData data = frame.LockBits(new Rectangle(0, 0, frame.Width, frame.Height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+                            byte[] row = new byte[frame.Width * 3];
+                            for (int y = 0; y < frame.Height; y++)
+                            {
+                                Marshal.Copy(data.Scan0 + y * data.Stride, row, 0, row.Length);
+                                for (int x = 0; x < row.Length; x += 3)
+                                {
+                                    (row[x], row[x + 2]) = (row[x + 2], row[x]);
+                                }
+                                tiff.WriteScanline(row, y);
+                            }
+                            frame.UnlockBits(data);
+                            tiff.WriteDirectory();
+                        }
+                    }
                 }
-                parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.Flush);
-                frames[0].SaveAdd(parameters);
-                frames.ForEach(frame => frame.Dispose());
                 return;
             }
             using (Bitmap bitmap = Draw(pages))
