@@ -72,14 +72,15 @@ namespace Pritadex.Tests
         public void ProfileParametersChangeWhatIsPrinted()
         {
             string folder = NewFolder();
-            Report(folder, "r.frx", TitleParameter + "<Parameter Name=\"Quoted\" DataType=\"System.String\" Expression=\"&quot;x&quot;\"/><Parameter Name=\"Other\" DataType=\"System.Int32\" Expression=\"1\"/>",
-                Band("Text1", "[Title]") + Band("Text2", "[Quoted]") + Band("Text3", "[Other]"));
+            Report(folder, "r.frx", TitleParameter + "<Parameter Name=\"Quoted\" Expression=\"x\"/><Parameter Name=\"Count\" DataType=\"System.Int32\" Expression=\"[Size]\"/><Parameter Name=\"Size\" DataType=\"System.Int32\" Expression=\"3\"/>",
+                Band("Text1", "[Title]") + Band("Text2", "[Quoted]") + Band("Text3", "[Count]"));
+            // A string parameter becomes a quoted literal, so its brackets are printed as they are.
             string profile = Path.Combine(folder, "p.json");
-            File.WriteAllText(profile, "{\"ReportFile\": \"r.frx\", \"Parameters\": [{\"Name\": \"title\", \"Expression\": \"From the profile\"}, {\"Name\": \"Quoted\", \"Expression\": \"\\\"Already quoted\\\"\"}, {\"Name\": \"Other\", \"Expression\": \"\\\"2\\\"\"}]}");
+            File.WriteAllText(profile, "{\"ReportFile\": \"r.frx\", \"Parameters\": [{\"Name\": \"title\", \"Expression\": \"Count is [Count]\"}, {\"Name\": \"Quoted\", \"Expression\": \"\\\"Already quoted\\\"\"}]}");
             string output = Path.Combine(folder, "out.json");
 
             Assert.Equal(0, Run("-j", profile, "-t", "json", "-e", output));
-            Assert.Equal(new[] { "From the profile", "Already quoted", "2" }, Lines(output));
+            Assert.Equal(new[] { "Count is [Count]", "Already quoted", "3" }, Lines(output));
 
             File.WriteAllText(profile, "not json");
             Assert.Equal(1, Run("-j", profile, "-t", "json", "-e", output));
