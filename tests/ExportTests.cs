@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -142,6 +143,7 @@ namespace Pritadex.Tests
             using (Image image = Image.FromFile(output))
             {
                 Assert.Equal(2480, image.Width);
+                Assert.Equal(300, Math.Round(image.HorizontalResolution));
             }
 
             Assert.Equal(0, Run("-r", report, "-t", "png", "-d", "801", "-e", output));

@@ -108,6 +108,45 @@ namespace FastReport.Export.Image
             {
                 bitmap.Save(fileName, format);
             }
+            SetResolution(fileName, format);
+        }
+
+        // libgdiplus leaves the resolution out of PNG and JPEG files: a pHYs chunk after the
+        // header of a PNG, the density of a JPEG's JFIF segment.
+        private void SetResolution(string fileName, ImageFormat format)
+        {
+            byte[] image = File.ReadAllBytes(fileName);
+            if (format == ImageFormat.Png)
+            {
+                byte[] chunk = new byte[21];
+                chunk[3] = 9;
+                Encoding.ASCII.GetBytes("pHYs").CopyTo(chunk, 4);
+                byte[] pixelsPerMeter = BitConverter.GetBytes((uint)Math.Round(Resolution / 0.0254));
+                Array.Reverse(pixelsPerMeter);
+                pixelsPerMeter.CopyTo(chunk, 8);
+                pixelsPerMeter.CopyTo(chunk, 12);
+                chunk[16] = 1;
+                uint crc = 0xFFFFFFFF;
+                for (int i = 4; i < 17; i++)
+                {
+                    crc ^= chunk[i];
+                    for (int bit = 0; bit < 8; bit++)
+                    {
+                        crc = (crc >> 1) ^ (0xEDB88320 & (uint)-(int)(crc & 1));
+                    }
+                }
+                byte[] check = BitConverter.GetBytes(~crc);
+                Array.Reverse(check);
+                check.CopyTo(chunk, 17);
+                File.WriteAllBytes(fileName, image.Take(33).Concat(chunk).Concat(image.Skip(33)).ToArray());
+            }
+            else if (format == ImageFormat.Jpeg && image.Length > 18 && Encoding.ASCII.GetString(image, 6, 4) == "JFIF")
+            {
+                image[13] = 1;
+                image[14] = image[16] = (byte)(Resolution >> 8);
+                image[15] = image[17] = (byte)Resolution;
+                File.WriteAllBytes(fileName, image);
+            }
         }
 
         private Bitmap Draw(List<PreparedPage> pages)
