@@ -14,7 +14,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Linq;
-using FastReport.Barcode;
 using FastReport.Data;
 using FastReport.Export;
 using FastReport.Export.Image;
