@@ -207,16 +207,18 @@ namespace FastReport.Data
     {
         internal override DataTable GetTable(TableDataSource table, Func<string, string> evaluate)
         {
+            string xmlFile = GetValue("xmlfile");
+            string xsdFile = GetValue("xsdfile");
             DataSet dataSet = new DataSet();
-            if (GetValue("xsdfile").Length > 0)
+            if (xsdFile.Length > 0)
             {
-                dataSet.ReadXmlSchema(GetValue("xsdfile"));
+                dataSet.ReadXmlSchema(xsdFile);
             }
-            dataSet.ReadXml(GetValue("xmlfile"));
+            dataSet.ReadXml(xmlFile);
             DataTable result = dataSet.Tables[table.TableName];
             if (result == null)
             {
-                throw new InvalidDataException("No table " + table.TableName + " in " + GetValue("xmlfile"));
+                throw new InvalidDataException("No table " + table.TableName + " in " + xmlFile);
             }
             return result;
         }

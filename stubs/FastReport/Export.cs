@@ -33,18 +33,23 @@ namespace FastReport.Export
             return SecurityElement.Escape(text);
         }
 
-        // A zip package; a "mimetype" entry is stored first and uncompressed, as ODF asks.
-        internal static void WriteZip(string fileName, params string[] namesAndContents)
+        // A zip package of text entries, and of one file copied in when entryName is given; a
+        // "mimetype" entry is stored first and uncompressed, as ODF asks.
+        internal static void WriteZip(string fileName, IList<string> namesAndContents, string entryName = null, string file = null)
         {
             using (ZipArchive zip = new ZipArchive(File.Create(fileName), ZipArchiveMode.Create))
             {
-                for (int i = 0; i < namesAndContents.Length; i += 2)
+                for (int i = 0; i < namesAndContents.Count; i += 2)
                 {
                     ZipArchiveEntry entry = zip.CreateEntry(namesAndContents[i], namesAndContents[i] == "mimetype" ? CompressionLevel.NoCompression : CompressionLevel.Optimal);
                     using (StreamWriter writer = new StreamWriter(entry.Open(), new UTF8Encoding(false)))
                     {
                         writer.Write(namesAndContents[i + 1]);
                     }
+                }
+                if (entryName != null)
+                {
+                    zip.CreateEntryFromFile(file, entryName);
                 }
             }
         }
@@ -215,20 +220,21 @@ namespace FastReport.Export.Pdf
                     }
                 }
                 objects.Add(string.Format(CultureInfo.InvariantCulture, "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 {0:0.##} {1:0.##}] /Resources << /Font << /F1 3 0 R >> >> /Contents {2} 0 R >>", pages[i].Width * 0.75f, height, 5 + 2 * i));
-                objects.Add("<< /Length " + Encoding.Latin1.GetByteCount(content.ToString()) + " >>\nstream\n" + content + "endstream");
+                objects.Add("<< /Length " + content.Length + " >>\nstream\n" + content + "endstream");
             }
             StringBuilder pdf = new StringBuilder("%PDF-1.4\n");
             List<int> offsets = new List<int>();
             for (int i = 0; i < objects.Count; i++)
             {
-                offsets.Add(Encoding.Latin1.GetByteCount(pdf.ToString()));
+                offsets.Add(pdf.Length);
                 pdf.Append((i + 1) + " 0 obj\n" + objects[i] + "\nendobj\n");
             }
-            int xref = Encoding.Latin1.GetByteCount(pdf.ToString());
+            int xref = pdf.Length;
             pdf.Append("xref\n0 " + (objects.Count + 1) + "\n0000000000 65535 f \n");
             offsets.ForEach(offset => pdf.Append(offset.ToString("D10") + " 00000 n \n"));
             pdf.Append("trailer\n<< /Size " + (objects.Count + 1) + " /Root 1 0 R >>\nstartxref\n" + xref + "\n%%EOF\n");
-            // Latin1 turns each character past U+00FF into '?'.
+            // Latin1 writes a byte a character, so lengths and offsets are counted in characters,
+            // and turns each character past U+00FF into '?'.
             File.WriteAllBytes(fileName, Encoding.Latin1.GetBytes(pdf.ToString()));
         }
     }
@@ -243,42 +249,34 @@ namespace FastReport.Export.OoXML
 
         internal override void Export(List<PreparedPage> pages, string fileName)
         {
-            using (ZipArchive zip = new ZipArchive(File.Create(fileName), ZipArchiveMode.Create))
+            List<string> parts = new List<string>();
+            Action<string, string> add = (name, content) => parts.AddRange(new[] { name, content });
+            const string ns = "http://schemas.microsoft.com/xps/2005/06";
+            add("[Content_Types].xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"fdseq\" ContentType=\"application/vnd.ms-package.xps-fixeddocumentsequence+xml\"/><Default Extension=\"fdoc\" ContentType=\"application/vnd.ms-package.xps-fixeddocument+xml\"/><Default Extension=\"fpage\" ContentType=\"application/vnd.ms-package.xps-fixedpage+xml\"/><Default Extension=\"ttf\" ContentType=\"application/vnd.ms-opentype\"/></Types>");
+            add("_rels/.rels", "<?xml version=\"1.0\" encoding=\"utf-8\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"R0\" Type=\"http://schemas.microsoft.com/xps/2005/06/fixedrepresentation\" Target=\"/FixedDocumentSequence.fdseq\"/></Relationships>");
+            add("FixedDocumentSequence.fdseq", "<FixedDocumentSequence xmlns=\"" + ns + "\"><DocumentReference Source=\"/Documents/1/FixedDocument.fdoc\"/></FixedDocumentSequence>");
+            add("Documents/1/FixedDocument.fdoc", "<FixedDocument xmlns=\"" + ns + "\">" + string.Concat(pages.Select((page, i) => "<PageContent Source=\"/Documents/1/Pages/" + (i + 1) + ".fpage\"/>")) + "</FixedDocument>");
+            for (int i = 0; i < pages.Count; i++)
             {
-                Action<string, string> add = (name, content) =>
+                StringBuilder glyphs = new StringBuilder();
+                foreach (PreparedObject preparedObject in pages[i].Objects)
                 {
-                    using (StreamWriter writer = new StreamWriter(zip.CreateEntry(name).Open(), new UTF8Encoding(false)))
+                    float size = preparedObject.Font.SizeInPoints * 96f / 72f;
+                    float y = preparedObject.Top + size;
+                    foreach (string line in preparedObject.Lines)
                     {
-                        writer.Write(content);
-                    }
-                };
-                const string ns = "http://schemas.microsoft.com/xps/2005/06";
-                add("[Content_Types].xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"fdseq\" ContentType=\"application/vnd.ms-package.xps-fixeddocumentsequence+xml\"/><Default Extension=\"fdoc\" ContentType=\"application/vnd.ms-package.xps-fixeddocument+xml\"/><Default Extension=\"fpage\" ContentType=\"application/vnd.ms-package.xps-fixedpage+xml\"/><Default Extension=\"ttf\" ContentType=\"application/vnd.ms-opentype\"/></Types>");
-                add("_rels/.rels", "<?xml version=\"1.0\" encoding=\"utf-8\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"R0\" Type=\"http://schemas.microsoft.com/xps/2005/06/fixedrepresentation\" Target=\"/FixedDocumentSequence.fdseq\"/></Relationships>");
-                add("FixedDocumentSequence.fdseq", "<FixedDocumentSequence xmlns=\"" + ns + "\"><DocumentReference Source=\"/Documents/1/FixedDocument.fdoc\"/></FixedDocumentSequence>");
-                add("Documents/1/FixedDocument.fdoc", "<FixedDocument xmlns=\"" + ns + "\">" + string.Concat(pages.Select((page, i) => "<PageContent Source=\"/Documents/1/Pages/" + (i + 1) + ".fpage\"/>")) + "</FixedDocument>");
-                for (int i = 0; i < pages.Count; i++)
-                {
-                    StringBuilder glyphs = new StringBuilder();
-                    foreach (PreparedObject preparedObject in pages[i].Objects)
-                    {
-                        float size = preparedObject.Font.SizeInPoints * 96f / 72f;
-                        float y = preparedObject.Top + size;
-                        foreach (string line in preparedObject.Lines)
+                        if (line.Trim().Length > 0)
                         {
-                            if (line.Trim().Length > 0)
-                            {
-                                // A text that starts with '{' needs the escape "{}" in front.
-                                glyphs.AppendFormat(CultureInfo.InvariantCulture, "<Glyphs Fill=\"#FF000000\" FontUri=\"/Resources/DejaVuSans.ttf\" FontRenderingEmSize=\"{0:0.##}\" OriginX=\"{1:0.##}\" OriginY=\"{2:0.##}\" UnicodeString=\"{3}{4}\"/>", size, preparedObject.Left, y, line.StartsWith("{") ? "{}" : "", Escape(line));
-                            }
-                            y += size * 1.2f;
+                            // A text that starts with '{' needs the escape "{}" in front.
+                            glyphs.AppendFormat(CultureInfo.InvariantCulture, "<Glyphs Fill=\"#FF000000\" FontUri=\"/Resources/DejaVuSans.ttf\" FontRenderingEmSize=\"{0:0.##}\" OriginX=\"{1:0.##}\" OriginY=\"{2:0.##}\" UnicodeString=\"{3}{4}\"/>", size, preparedObject.Left, y, line.StartsWith("{") ? "{}" : "", Escape(line));
                         }
+                        y += size * 1.2f;
                     }
-                    add("Documents/1/Pages/" + (i + 1) + ".fpage", string.Format(CultureInfo.InvariantCulture, "<FixedPage xmlns=\"{0}\" Width=\"{1:0.##}\" Height=\"{2:0.##}\" xml:lang=\"und\">{3}</FixedPage>", ns, pages[i].Width, pages[i].Height, glyphs));
-                    add("Documents/1/Pages/_rels/" + (i + 1) + ".fpage.rels", "<?xml version=\"1.0\" encoding=\"utf-8\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"R0\" Type=\"http://schemas.microsoft.com/xps/2005/06/required-resource\" Target=\"/Resources/DejaVuSans.ttf\"/></Relationships>");
                 }
-                zip.CreateEntryFromFile(FontFile, "Resources/DejaVuSans.ttf");
+                add("Documents/1/Pages/" + (i + 1) + ".fpage", string.Format(CultureInfo.InvariantCulture, "<FixedPage xmlns=\"{0}\" Width=\"{1:0.##}\" Height=\"{2:0.##}\" xml:lang=\"und\">{3}</FixedPage>", ns, pages[i].Width, pages[i].Height, glyphs));
+                add("Documents/1/Pages/_rels/" + (i + 1) + ".fpage.rels", "<?xml version=\"1.0\" encoding=\"utf-8\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"R0\" Type=\"http://schemas.microsoft.com/xps/2005/06/required-resource\" Target=\"/Resources/DejaVuSans.ttf\"/></Relationships>");
             }
+            WriteZip(fileName, parts, "Resources/DejaVuSans.ttf", FontFile);
         }
     }
 
@@ -288,10 +286,12 @@ namespace FastReport.Export.OoXML
         internal override void Export(List<PreparedPage> pages, string fileName)
         {
             string body = string.Join("<w:p><w:r><w:br w:type=\"page\"/></w:r></w:p>", pages.Select(page => string.Concat(Lines(new[] { page }).Select(line => "<w:p><w:r><w:rPr><w:rFonts w:ascii=\"" + Escape(line.Value.Name) + "\" w:hAnsi=\"" + Escape(line.Value.Name) + "\"/></w:rPr><w:t xml:space=\"preserve\">" + Escape(line.Key) + "</w:t></w:r></w:p>"))));
-            WriteZip(fileName,
+            WriteZip(fileName, new[]
+            {
                 "[Content_Types].xml", "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"xml\" ContentType=\"application/xml\"/><Override PartName=\"/word/document.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml\"/></Types>",
                 "_rels/.rels", "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"word/document.xml\"/></Relationships>",
-                "word/document.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body>" + body + "</w:body></w:document>");
+                "word/document.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body>" + body + "</w:body></w:document>"
+            });
         }
     }
 
@@ -301,12 +301,14 @@ namespace FastReport.Export.OoXML
         internal override void Export(List<PreparedPage> pages, string fileName)
         {
             string rows = string.Concat(Lines(pages).Select((line, i) => "<row r=\"" + (i + 1) + "\"><c r=\"A" + (i + 1) + "\" t=\"inlineStr\"><is><t xml:space=\"preserve\">" + Escape(line.Key) + "</t></is></c></row>"));
-            WriteZip(fileName,
+            WriteZip(fileName, new[]
+            {
                 "[Content_Types].xml", "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"xml\" ContentType=\"application/xml\"/><Override PartName=\"/xl/workbook.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml\"/><Override PartName=\"/xl/worksheets/sheet1.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/></Types>",
                 "_rels/.rels", "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"xl/workbook.xml\"/></Relationships>",
                 "xl/workbook.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><workbook xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"><sheets><sheet name=\"Sheet1\" sheetId=\"1\" r:id=\"rId1\"/></sheets></workbook>",
                 "xl/_rels/workbook.xml.rels", "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet\" Target=\"worksheets/sheet1.xml\"/></Relationships>",
-                "xl/worksheets/sheet1.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData>" + rows + "</sheetData></worksheet>");
+                "xl/worksheets/sheet1.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData>" + rows + "</sheetData></worksheet>"
+            });
         }
     }
 }
@@ -318,10 +320,12 @@ namespace FastReport.Export.Odf
     {
         protected void Write(string fileName, string mimeType, string body)
         {
-            WriteZip(fileName,
+            WriteZip(fileName, new[]
+            {
                 "mimetype", mimeType,
                 "META-INF/manifest.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><manifest:manifest xmlns:manifest=\"urn:oasis:names:tc:opendocument:xmlns:manifest:1.0\" manifest:version=\"1.2\"><manifest:file-entry manifest:full-path=\"/\" manifest:media-type=\"" + mimeType + "\"/><manifest:file-entry manifest:full-path=\"content.xml\" manifest:media-type=\"text/xml\"/></manifest:manifest>",
-                "content.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><office:document-content xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\" xmlns:table=\"urn:oasis:names:tc:opendocument:xmlns:table:1.0\" office:version=\"1.2\"><office:body>" + body + "</office:body></office:document-content>");
+                "content.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><office:document-content xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\" xmlns:table=\"urn:oasis:names:tc:opendocument:xmlns:table:1.0\" office:version=\"1.2\"><office:body>" + body + "</office:body></office:document-content>"
+            });
         }
     }
 

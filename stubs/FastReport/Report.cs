@@ -23,6 +23,8 @@ namespace FastReport
 {
     public class Base
     {
+        private static readonly Dictionary<string, Type> classes = typeof(Base).Assembly.GetTypes().Where(t => typeof(Base).IsAssignableFrom(t)).ToDictionary(t => t.Name);
+
         internal XElement Element;
 
         public Base()
@@ -86,7 +88,11 @@ namespace FastReport
         internal static T Wrap<T>(XElement element) where T : Base
         {
             string name = element.Name.LocalName;
-            Type type = RegisteredObjects.FindConnection(name) ?? typeof(Base).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Base).IsAssignableFrom(t));
+            Type type = RegisteredObjects.FindConnection(name);
+            if (type == null)
+            {
+                classes.TryGetValue(name, out type);
+            }
             if (type == null || !typeof(T).IsAssignableFrom(type) || type.IsAbstract)
             {
                 type = typeof(T);
