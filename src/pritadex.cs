@@ -866,9 +866,8 @@ namespace Pritadex
             string strDefaultFontName = Environment.OSVersion.Platform == PlatformID.Win32NT ? "宋体" : "DejaVu Serif";
             if (IsFontInstalled(strFontChangeTo))
             {
-                // Keeps only the size. Style such as bold or italic, and the unit, take the Font
-                // constructor's defaults, so a bold object set this way loses its bold.
-                txtObject.Font = new Font(strFontChangeTo, txtObject.Font.Size);
+                // Keeps the size, the style such as bold or italic, and the unit.
+                txtObject.Font = new Font(strFontChangeTo, txtObject.Font.Size, txtObject.Font.Style, txtObject.Font.Unit);
                 reportConfigInfo.ReportReplaceString = reportConfigInfo.ReportReplaceString + "TextObject: " + strXmlTextName + " Font from " + strXmlFontName + " to " + strFontChangeTo + Environment.NewLine;
                 return true;
             }
@@ -876,7 +875,7 @@ namespace Pritadex
             {
                 if (IsFontInstalled(strDefaultFontName))
                 {
-                    txtObject.Font = new Font(strDefaultFontName, txtObject.Font.Size);
+                    txtObject.Font = new Font(strDefaultFontName, txtObject.Font.Size, txtObject.Font.Style, txtObject.Font.Unit);
                     reportConfigInfo.ReportReplaceString = reportConfigInfo.ReportReplaceString + "TextObject: " + strXmlTextName + " Font from " + strXmlFontName + " to " + strDefaultFontName + Environment.NewLine;
                     return true;
                 }
@@ -1137,6 +1136,10 @@ namespace Pritadex
                             throw new Exception(errorInfo);
                         }
                     }
+                    else if (pt.exportType == "other" && pt.printerName != null)
+                    {
+                        printerName = pt.printerName;
+                    }
 
                     if (!string.IsNullOrEmpty(printerName))
                     {
@@ -1286,17 +1289,17 @@ namespace Pritadex
             //exportImageDPI
             if (pt.exportImageDPI != null)
             {
-                printExportImageDPI = int.Parse(pt.exportImageDPI);
+                int.TryParse(pt.exportImageDPI, out printExportImageDPI);
             }
 
-            // An image DPI outside 50–800 falls back to 203, which is also the default. A value
-            // that is not a number throws here, outside any try, and ends the process.
+            // An image DPI outside 50–800, or not a number, falls back to 203, which is also the
+            // default.
             if (printExportImageDPI < 50 || printExportImageDPI>800)
             {
                 printExportImageDPI = 203;
             }
 
-            if (exportType == "prt")
+            if (exportType == "prt" || exportType == "other")
             {
                 errorInfo = FastReportExport(jsonFile, reportFile, exportType, printerName, reportIsTextUTF8, reportIsBracodeAutoReplace, printExportImageDPI, printCounters);
             }
@@ -1474,8 +1477,8 @@ namespace Pritadex
                 reportTemp.ReportResourceString = reportResource;
                 //Export the report
                 reportTemp.Prepare();
-                // A single ImageExport is shared by png, jpg and tif. Only the resolution and the
-                // tif multi-frame flag are set here.
+                // A single ImageExport is shared by png, jpg and tif. The resolution is set here,
+                // the format and the tif multi-frame flag in each case below.
                 ImageExport imageExport = new ImageExport();
                 imageExport.Resolution = intExportImageDPI;
 
@@ -1498,8 +1501,7 @@ namespace Pritadex
                                 }
                                 string tempXPSReportFile = Path.GetTempFileName();
                                 // The PDF name comes from the temporary file name with its
-                                // extension changed. That PDF is deleted only on the print path,
-                                // so a pdf export leaves it in the temp folder.
+                                // extension changed. It is deleted once copied or printed.
                                 string tempPDFReportFile = Path.ChangeExtension(tempXPSReportFile, ".pdf");
                                 FastReport.Export.OoXML.XPSExport xpsExport = new FastReport.Export.OoXML.XPSExport();
                                 reportTemp.Export(xpsExport, tempXPSReportFile);
@@ -1536,6 +1538,7 @@ namespace Pritadex
                                                 File.Delete(strExportFile);
                                             }
                                             File.Copy(tempPDFReportFile, strExportFile);
+                                            File.Delete(tempPDFReportFile);
                                         }
                                         else
                                         {
@@ -1654,6 +1657,7 @@ namespace Pritadex
                         break;
 
                     case "png":
+                        imageExport.ImageFormat = ImageExportFormat.Png;
                         reportTemp.Export(imageExport, strExportFile);
                         break;
 
@@ -1662,6 +1666,7 @@ namespace Pritadex
                         break;
 
                     case "tif":
+                        imageExport.ImageFormat = ImageExportFormat.Tiff;
                         imageExport.MultiFrameTiff = true;
                         reportTemp.Export(imageExport, strExportFile);
                         break;

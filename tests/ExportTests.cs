@@ -45,6 +45,7 @@ namespace Pritadex.Tests
                         {
                             // An A4 page at the default 203 dpi.
                             Assert.Equal(1678, image.Width);
+                            Assert.Equal(type == "png" ? ImageFormat.Png : type == "jpg" ? ImageFormat.Jpeg : ImageFormat.Tiff, image.RawFormat);
                         }
                         continue;
                     default:

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
+using Imaging = System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
@@ -58,18 +59,25 @@ namespace FastReport.Export
 
 namespace FastReport.Export.Image
 {
-    // PNG, JPEG or TIFF by the file's extension, at Resolution dpi; with MultiFrameTiff each page
-    // is a frame of one TIFF, otherwise the pages stand one below the other in one image.
+    public enum ImageExportFormat
+    {
+        Jpeg,
+        Png,
+        Tiff
+    }
+
+    // JPEG unless ImageFormat says otherwise, at Resolution dpi; with MultiFrameTiff each page is
+    // a frame of one TIFF, otherwise the pages stand one below the other in one image.
     public class ImageExport : ExportBase
     {
         public int Resolution { get; set; } = 96;
         public bool MultiFrameTiff { get; set; }
+        public ImageExportFormat ImageFormat { get; set; } = ImageExportFormat.Jpeg;
 
         internal override void Export(List<PreparedPage> pages, string fileName)
         {
-            string extension = Path.GetExtension(fileName).ToLowerInvariant();
-            ImageFormat format = extension == ".jpg" || extension == ".jpeg" ? ImageFormat.Jpeg : extension == ".tif" || extension == ".tiff" ? ImageFormat.Tiff : ImageFormat.Png;
-            if (MultiFrameTiff && format == ImageFormat.Tiff)
+            ImageFormat format = ImageFormat == ImageExportFormat.Png ? Imaging.ImageFormat.Png : ImageFormat == ImageExportFormat.Tiff ? Imaging.ImageFormat.Tiff : Imaging.ImageFormat.Jpeg;
+            if (MultiFrameTiff && ImageFormat == ImageExportFormat.Tiff)
             {
                 // libgdiplus can't add frames to an image, so LibTiff.Net writes them.
                 using (Tiff tiff = Tiff.Open(fileName, "w"))
@@ -121,7 +129,7 @@ namespace FastReport.Export.Image
         private void SetResolution(string fileName, ImageFormat format)
         {
             byte[] image = File.ReadAllBytes(fileName);
-            if (format == ImageFormat.Png)
+            if (format == Imaging.ImageFormat.Png)
             {
                 byte[] chunk = new byte[21];
                 chunk[3] = 9;
@@ -145,7 +153,7 @@ namespace FastReport.Export.Image
                 check.CopyTo(chunk, 17);
                 File.WriteAllBytes(fileName, image.Take(33).Concat(chunk).Concat(image.Skip(33)).ToArray());
             }
-            else if (format == ImageFormat.Jpeg && image.Length > 18 && Encoding.ASCII.GetString(image, 6, 4) == "JFIF")
+            else if (format == Imaging.ImageFormat.Jpeg && image.Length > 18 && Encoding.ASCII.GetString(image, 6, 4) == "JFIF")
             {
                 image[13] = 1;
                 image[14] = image[16] = (byte)(Resolution >> 8);
