@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
-using Imaging = System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
@@ -76,7 +75,6 @@ namespace FastReport.Export.Image
 
         internal override void Export(List<PreparedPage> pages, string fileName)
         {
-            ImageFormat format = ImageFormat == ImageExportFormat.Png ? Imaging.ImageFormat.Png : ImageFormat == ImageExportFormat.Tiff ? Imaging.ImageFormat.Tiff : Imaging.ImageFormat.Jpeg;
             if (MultiFrameTiff && ImageFormat == ImageExportFormat.Tiff)
             {
                 // libgdiplus can't add frames to an image, so LibTiff.Net writes them.
@@ -119,17 +117,17 @@ namespace FastReport.Export.Image
             }
             using (Bitmap bitmap = Draw(pages))
             {
-                bitmap.Save(fileName, format);
+                bitmap.Save(fileName, ImageFormat == ImageExportFormat.Png ? System.Drawing.Imaging.ImageFormat.Png : ImageFormat == ImageExportFormat.Tiff ? System.Drawing.Imaging.ImageFormat.Tiff : System.Drawing.Imaging.ImageFormat.Jpeg);
             }
-            SetResolution(fileName, format);
+            SetResolution(fileName);
         }
 
         // libgdiplus leaves the resolution out of PNG and JPEG files: a pHYs chunk after the
         // header of a PNG, the density of a JPEG's JFIF segment.
-        private void SetResolution(string fileName, ImageFormat format)
+        private void SetResolution(string fileName)
         {
             byte[] image = File.ReadAllBytes(fileName);
-            if (format == Imaging.ImageFormat.Png)
+            if (ImageFormat == ImageExportFormat.Png)
             {
                 byte[] chunk = new byte[21];
                 chunk[3] = 9;
@@ -153,7 +151,7 @@ namespace FastReport.Export.Image
                 check.CopyTo(chunk, 17);
                 File.WriteAllBytes(fileName, image.Take(33).Concat(chunk).Concat(image.Skip(33)).ToArray());
             }
-            else if (format == Imaging.ImageFormat.Jpeg && image.Length > 18 && Encoding.ASCII.GetString(image, 6, 4) == "JFIF")
+            else if (ImageFormat == ImageExportFormat.Jpeg && image.Length > 18 && Encoding.ASCII.GetString(image, 6, 4) == "JFIF")
             {
                 image[13] = 1;
                 image[14] = image[16] = (byte)(Resolution >> 8);
