@@ -1647,8 +1647,8 @@ namespace Pritadex
                         break;
 
                     case "xps":
-                        var xpsExport_111 = new FastReport.Export.OoXML.XPSExport();
-                        reportTemp.Export(xpsExport_111, strExportFile);
+                        var xpsDocumentExport = new FastReport.Export.OoXML.XPSExport();
+                        reportTemp.Export(xpsDocumentExport, strExportFile);
                         break;
 
                     case "svg":
