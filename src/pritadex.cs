@@ -1083,7 +1083,7 @@ namespace Pritadex
             string errorInfo;
 
             commandLineParser.ExtractArgumentAttributes(pt);
-            bool reportIsBracodeAutoReplace = false;
+            bool reportIsBarcodeAutoReplace = false;
             bool reportIsTextUTF8 = false;
             string printerName = "";
             int printCounters = 1;
@@ -1104,7 +1104,7 @@ namespace Pritadex
 
                 if (pt.barcodeCode128Auto == true)
                 {
-                    reportIsBracodeAutoReplace = pt.barcodeCode128Auto;
+                    reportIsBarcodeAutoReplace = pt.barcodeCode128Auto;
                 }
                 if (pt.textUTF8 == true)
                 {
@@ -1301,7 +1301,7 @@ namespace Pritadex
 
             if (exportType == "prt" || exportType == "other")
             {
-                errorInfo = FastReportExport(jsonFile, reportFile, exportType, printerName, reportIsTextUTF8, reportIsBracodeAutoReplace, printExportImageDPI, printCounters);
+                errorInfo = FastReportExport(jsonFile, reportFile, exportType, printerName, reportIsTextUTF8, reportIsBarcodeAutoReplace, printExportImageDPI, printCounters);
             }
             else
             {
@@ -1331,7 +1331,7 @@ namespace Pritadex
                 }
 
                 // Exports always use one copy. The copy count only matters for printing.
-                errorInfo = FastReportExport(jsonFile, reportFile, exportType, replaceFile, reportIsTextUTF8, reportIsBracodeAutoReplace, printExportImageDPI, 1);
+                errorInfo = FastReportExport(jsonFile, reportFile, exportType, replaceFile, reportIsTextUTF8, reportIsBarcodeAutoReplace, printExportImageDPI, 1);
             }
 
             if (errorInfo == "success")
